@@ -1,0 +1,19 @@
+using CodeScanner.LoginModels;
+using CodeScanner.LocalDBservice;
+using CommunityToolkit.Mvvm.ComponentModel;
+
+
+
+namespace CodeScanner.ViewModel
+{
+    /// <summary>
+    /// Holds no state or behaviour yet.
+    /// </summary>
+    public class PreuzmiRadnikeSaServera : ObservableObject
+    {
+        public PreuzmiRadnikeSaServera()
+        {
+        }
+
+    }
+}
