@@ -1,4 +1,4 @@
-using CodeScanner.Models;
+using Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -4,7 +4,6 @@ using LocalDBservice;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Models;
-using SynPodaci;
 
 namespace CodeScanner;
 

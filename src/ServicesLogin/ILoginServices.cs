@@ -1,4 +1,4 @@
-using CodeScanner.LoginModels;
+using LoginModels;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

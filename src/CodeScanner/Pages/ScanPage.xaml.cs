@@ -1,6 +1,5 @@
 using CodeScanner.Android;
-using CodeScanner.LocalDBservice;
-using CodeScanner.Models;
+using Models;
 using CodeScanner.Platforms.Android;
 using CodeScanner.Platforms.Android.Pages;
 using LocalDBservice;

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using CodeScanner.Models;
+using Models;
 
 namespace CodeScanner.ViewModel
 {

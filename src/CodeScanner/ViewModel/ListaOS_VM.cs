@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
-using CodeScanner.LocalDBservice;
-using CodeScanner.Models;
+using LocalDBservice;
+using Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Maui.Controls;
 using Services;

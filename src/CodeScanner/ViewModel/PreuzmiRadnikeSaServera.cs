@@ -1,5 +1,5 @@
-using CodeScanner.LoginModels;
-using CodeScanner.LocalDBservice;
+using LoginModels;
+using LocalDBservice;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 

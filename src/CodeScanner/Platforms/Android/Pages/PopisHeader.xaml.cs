@@ -12,7 +12,7 @@ using Microsoft.Maui.Layouts;
 
 
 using CodeScanner;
-using CodeScanner.Models;
+using Models;
 using CodeScanner.Pages;
 
 using Microsoft.Extensions.Configuration;

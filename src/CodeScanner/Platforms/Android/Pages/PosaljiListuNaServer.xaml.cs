@@ -1,6 +1,6 @@
-using CodeScanner.Models;
+using Models;
 using CodeScanner.Pages;
-using CodeScanner.Services;
+using Services;
 using CodeScanner.ViewModel;
 using LocalDBservice;
 using ServicesLogin;

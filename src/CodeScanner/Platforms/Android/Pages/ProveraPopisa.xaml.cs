@@ -1,4 +1,4 @@
-using CodeScanner.Models;
+using Models;
 using LocalDBservice;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using CodeScanner.Pages;
-using CodeScanner.Platforms.Android.Pages.LocalDBservice;
-using CodeScanner.Services;
+using LocalDBservice;
+using Services;
 using CodeScanner.ViewModel;
 using ServicesLogin;
 
