@@ -14,7 +14,7 @@ public partial class App : Application
     public static string GlobPassword;
     public static string GlobAccessToken;
 
-    public static TblSettings AppSettings { get; private set; }
+    public static TblSettings AppSettings { get; set; }
 
 
     /// <summary>

@@ -515,11 +515,12 @@ namespace LocalDBservice
             return rows; // Broj ažuriranih redova
         }
         /// <summary>
-        /// The open _connection is not closed here, and after the file is deleted this instance's
-        /// tables no longer exist.
+        /// The pooled connection is closed first, so the next SqliteDBService opens a new, empty
+        /// database.
         /// </summary>
         public void DeleteDatabase()
         {
+            _connection.CloseAsync().Wait();
             // Dohvatanje putanje do baze podataka
             string dbPath = Path.Combine(FileSystem.AppDataDirectory, DB_NAME);
 

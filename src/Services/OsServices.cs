@@ -434,9 +434,9 @@ namespace Services
 
                 LocalDBservice.SqliteDBService sqliteDBService = new LocalDBservice.SqliteDBService();
                 int brojSnimljenihMP;
-                // This step deletes through ObrisiSveRadnikeAsync; the insert only runs when that
-                // call succeeds.
-                if (await sqliteDBService.ObrisiSveRadnikeAsync())
+                // The old count places are deleted first; the insert only runs when that call
+                // succeeds.
+                if (await sqliteDBService.ObrisiSvaMestaPopisaAsync())
                 {
                     brojSnimljenihMP = await sqliteDBService.InsertMestaPopisa(listaMestaPopisa);
                 }

@@ -11,6 +11,7 @@ using CodeScanner;
 using CodeScanner.Android;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
 
 namespace Device
 {
@@ -130,7 +131,8 @@ namespace Device
             }
             foreach (var handle in handles)
             {
-                if (string.Equals(Describe(handle.Element), target, StringComparison.OrdinalIgnoreCase))
+                var shown = Describe(handle.Element);
+                if (string.Equals(shown, target, StringComparison.OrdinalIgnoreCase) || string.Equals(shown, $"({target})", StringComparison.OrdinalIgnoreCase))
                 {
                     return handle;
                 }
@@ -157,7 +159,7 @@ namespace Device
             var alert = AlertDialog.Open;
             if (alert != null)
             {
-                text.AppendLine($"*** ALERT {alert.Title}: {alert.Message} [{alert.Accept}]" + (alert.Cancel != null ? $" [{alert.Cancel}]" : ""));
+                text.AppendLine($"*** ALERT {alert.Title}: {alert.Message}" + (alert.Accept != null ? $" [{alert.Accept}]" : "") + (alert.Cancel != null ? $" [{alert.Cancel}]" : ""));
             }
             return text.ToString();
         }
@@ -179,8 +181,9 @@ namespace Device
                 foreach (var item in items.ItemsSource)
                 {
                     handles.Add((items, item));
-                    text.AppendLine($"{new string(' ', depth * 2)}[{handles.Count}] row");
-                    foreach (var child in Descendants(RowView(items, item)).Where(e => e is not Button))
+                    var rowView = RowView(items, item);
+                    text.AppendLine($"{new string(' ', depth * 2)}[{handles.Count}] row{ColorName(rowView.BackgroundColor)}");
+                    foreach (var child in Descendants(rowView).Where(e => e is not Button))
                     {
                         var shown = Describe(child);
                         if (shown != null && (child is not VisualElement v || v.IsVisible))
@@ -217,6 +220,10 @@ namespace Device
                 }
             }
         }
+
+        /// <summary>The name of a row's background colour, as its triggers set it.</summary>
+        private static string ColorName(Color color) => color == null ? "" : " (" +
+            (typeof(Colors).GetFields().FirstOrDefault(f => f.GetValue(null) is Color named && named.Equals(color))?.Name ?? color.ToArgbHex()) + ")";
 
         private static string Kind(Element element) => element.GetType().Name;
 

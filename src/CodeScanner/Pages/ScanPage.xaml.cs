@@ -79,7 +79,7 @@ public partial class ScanPage: ContentPage
                 OnBarcodeScanned(popisItem.INVENTARNI_BROJ);
                 CbRashod.IsChecked= popisItem.RASHOD == 1;
                 entBarkod.Text = popisItem.KOLICINA.ToString();
-                lbNoviBarkod.Text=popisItem.BARKOD.ToString();
+                lbNoviBarkod.Text=popisItem.BARKOD;
                 LbNapomena.Text = popisItem.NAPOMENA;
             }
 
@@ -204,7 +204,7 @@ public partial class ScanPage: ContentPage
                     await Navigation.PushModalAsync(y);
                     return;
                 }
-                UpisiPopisItem(item, sqliteDBService);
+                await UpisiPopisItem(item, sqliteDBService);
                 PoslednjeSkeniranaSredstva(IDPOPISA);
                 btnPronadjiBarkod.ImageSource = "search24.png";
                 entBarkod.Placeholder = "Unesite barkod";
@@ -224,7 +224,7 @@ public partial class ScanPage: ContentPage
     /// mode only the barcode and note of the stored item are updated, and the other fields are not
     /// written.
     /// </summary>
-    private async void UpisiPopisItem(OsnovnaSredstva osnovnaSredstva,SqliteDBService sqliteDBService)
+    private async Task UpisiPopisItem(OsnovnaSredstva osnovnaSredstva,SqliteDBService sqliteDBService)
     {
         double kolicinaIzPolja = 0;
         // The quantity field must parse as a double, for example "3" or "2.5" depending on the

@@ -133,6 +133,8 @@ public partial class SystemSettings : ContentPage
                     ini.SaveData("Settings", "Itent", entBarcodeItent.Text);
                     ini.SaveData("Settings", "Category", entBarcodeCategory.Text);
                     ini.SaveData("Settings", "Year", entGodinaPopisa.Text);
+                    // The rest of the app reads the settings from App.AppSettings.
+                    App.AppSettings = await sqliteDBService.GetSettingsAsync();
 
                     await DisplayAlert("Snimanje!!", "Podaci su snimljeni!", "Ok");
                 }

@@ -12,6 +12,7 @@ public partial class ListaPosebnihArtikala : ContentPage
     int IdPopisa = -1;
     string AccessToken;
     SqliteDBService sqliteDBService;
+    List<PopisaniArtikli> lstPoistaniArtikli;
 
 
     /// <summary>
@@ -33,7 +34,7 @@ public partial class ListaPosebnihArtikala : ContentPage
         // list and shows newly added items.
         sqliteDBService = new SqliteDBService();
 
-        List<PopisaniArtikli> lstPoistaniArtikli = await sqliteDBService.GetPosebniArtikliById(IdPopisa);
+        lstPoistaniArtikli = await sqliteDBService.GetPosebniArtikliById(IdPopisa);
         if(lstPoistaniArtikli != null)
         {
             ItemsCollectionView.ItemsSource = lstPoistaniArtikli;
@@ -127,7 +128,16 @@ public partial class ListaPosebnihArtikala : ContentPage
 
     private void Entry_TextChanged(object sender, TextChangedEventArgs e)
     {
-        
+        // Case-insensitive part of the name or the code; a blank filter shows all items.
+        if (string.IsNullOrWhiteSpace(e.NewTextValue))
+        {
+            ItemsCollectionView.ItemsSource = lstPoistaniArtikli;
+        }
+        else
+        {
+            ItemsCollectionView.ItemsSource = lstPoistaniArtikli.Where(i => i.Artikal.ToLower().Contains(e.NewTextValue.ToLower()) ||
+                                     (i.Kod ?? "").ToLower().Contains(e.NewTextValue.ToLower()));
+        }
     }
 
     private async void BtnNoviPopis_Clicked(object sender, EventArgs e)
