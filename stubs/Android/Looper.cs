@@ -1,7 +1,8 @@
-// Stand-in for Android's main thread (Android.OS.Looper): the thread that calls Run is the UI
-// thread for that call. Posted work (await continuations, dispatched actions) runs on it until
-// the app is idle: nothing is queued, no HTTP request is in flight and, while an async handler is
-// still running, nothing has been posted for a while. An exception that reaches it ends the app.
+// Stand-in for Android's main thread (Android.OS.Looper): one dedicated thread runs the posted
+// work (await continuations, dispatched actions) in order. Run hands it an action and returns once
+// the app is idle: nothing is queued or running, no HTTP request is in flight and nothing has been
+// posted for a while (longer while an async handler is still under way). An exception that
+// reaches the main thread ends the app.
 using System.Collections.Concurrent;
 using System.Diagnostics;
 
@@ -11,10 +12,15 @@ namespace Android.OS
     {
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(20);
         private static readonly TimeSpan QuietWhileRunning = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
 
         private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> queue = new();
+        private readonly Thread thread;
+        private readonly Stopwatch clock = Stopwatch.StartNew();
+        private long lastActivity;
         private int operations;
         private int httpRequests;
+        private int running;
 
         public static Looper MainLooper { get; } = new Looper();
 
@@ -24,24 +30,29 @@ namespace Android.OS
         private Looper()
         {
             DiagnosticListener.AllListeners.Subscribe(new HttpWatcher(this));
+            thread = new Thread(Loop) { IsBackground = true, Name = "main" };
+            thread.Start();
         }
 
-        public bool IsMainThread => Current == this;
+        public bool IsMainThread => Thread.CurrentThread == thread;
 
-        public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            Interlocked.Increment(ref running);
+            Touch();
+            queue.Add((d, state));
+        }
 
         public override void Send(SendOrPostCallback d, object state)
         {
             if (IsMainThread)
             {
                 d(state);
+                return;
             }
-            else
-            {
-                using var done = new ManualResetEventSlim();
-                Post(s => { try { d(s); } finally { done.Set(); } }, state);
-                done.Wait();
-            }
+            using var done = new ManualResetEventSlim();
+            Post(s => { try { d(s); } finally { done.Set(); } }, state);
+            done.Wait();
         }
 
         public override SynchronizationContext CreateCopy() => this;
@@ -50,36 +61,18 @@ namespace Android.OS
 
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
 
-        /// <summary>Runs the action on the main thread, then the posted work until the app is idle.</summary>
+        /// <summary>Runs the action on the main thread and waits until the app is idle.</summary>
         public void Run(Action action)
         {
             if (Crash != null)
             {
                 throw new InvalidOperationException("The app has ended.", Crash);
             }
-            var previous = Current;
-            SetSynchronizationContext(this);
-            try
+            Post(_ => action(), null);
+            var started = clock.Elapsed;
+            while (Crash == null && !IsIdle() && clock.Elapsed - started < Timeout)
             {
-                Execute(_ => action(), null);
-                var timeout = TimeSpan.FromSeconds(60);
-                var started = Stopwatch.StartNew();
-                while (Crash == null)
-                {
-                    var wait = Volatile.Read(ref operations) > 0 ? QuietWhileRunning : Quiet;
-                    if (queue.TryTake(out var work, wait))
-                    {
-                        Execute(work.Callback, work.State);
-                    }
-                    else if (Volatile.Read(ref httpRequests) == 0 || started.Elapsed > timeout)
-                    {
-                        break;
-                    }
-                }
-            }
-            finally
-            {
-                SetSynchronizationContext(previous);
+                Thread.Sleep(5);
             }
             if (Crash != null)
             {
@@ -87,15 +80,30 @@ namespace Android.OS
             }
         }
 
-        private void Execute(SendOrPostCallback callback, object state)
+        private bool IsIdle()
         {
-            try
+            var quiet = Volatile.Read(ref operations) > 0 ? QuietWhileRunning : Quiet;
+            return Volatile.Read(ref running) == 0 && Volatile.Read(ref httpRequests) == 0
+                && clock.ElapsedTicks - Interlocked.Read(ref lastActivity) > quiet.TotalSeconds * Stopwatch.Frequency;
+        }
+
+        private void Touch() => Interlocked.Exchange(ref lastActivity, clock.ElapsedTicks);
+
+        private void Loop()
+        {
+            SetSynchronizationContext(this);
+            foreach (var (callback, state) in queue.GetConsumingEnumerable())
             {
-                callback(state);
-            }
-            catch (Exception ex)
-            {
-                Crash = ex;
+                try
+                {
+                    callback(state);
+                }
+                catch (Exception ex)
+                {
+                    Crash ??= ex;
+                }
+                Touch();
+                Interlocked.Decrement(ref running);
             }
         }
 
@@ -121,8 +129,8 @@ namespace Android.OS
                 }
                 else if (value.Key.EndsWith(".Stop"))
                 {
+                    looper.Touch();
                     Interlocked.Decrement(ref looper.httpRequests);
-                    looper.Post(_ => { }, null);
                 }
             }
 

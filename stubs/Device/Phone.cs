@@ -86,7 +86,8 @@ namespace Device
                     var list = row.Element as SelectableItemsView ?? throw new ArgumentException(rest + " is not a list row");
                     return () => list.SelectedItem = row.Row;
                 case "swipe":
-                    var (rowTarget, itemText) = Split(rest);
+                    var last = rest.LastIndexOf(' ');
+                    var (rowTarget, itemText) = last < 0 ? (rest, "") : (rest.Substring(0, last), rest.Substring(last + 1));
                     var swipeItem = SwipeItem(Find(rowTarget), itemText);
                     return () => swipeItem.Command?.Execute(swipeItem.CommandParameter);
                 case "scan":
@@ -131,8 +132,11 @@ namespace Device
             }
             foreach (var handle in handles)
             {
-                var shown = Describe(handle.Element);
-                if (string.Equals(shown, target, StringComparison.OrdinalIgnoreCase) || string.Equals(shown, $"({target})", StringComparison.OrdinalIgnoreCase))
+                // A list row is addressed by any text that one of its labels shows.
+                var shown = handle.Row != null && handle.Element is ItemsView items
+                    ? Descendants(RowView(items, handle.Row)).Select(Describe).Where(t => t != null)
+                    : new[] { Describe(handle.Element) };
+                if (shown.Any(t => string.Equals(t, target, StringComparison.OrdinalIgnoreCase) || string.Equals(t, $"({target})", StringComparison.OrdinalIgnoreCase)))
                 {
                     return handle;
                 }

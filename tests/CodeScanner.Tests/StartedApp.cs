@@ -1,9 +1,11 @@
+using Android.App;
 using Android.OS;
 using Device;
 using ErpServer;
 using LocalDBservice;
 using Microsoft.AspNetCore.Builder;
 using Models;
+using Microsoft.Maui.Controls;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,6 +27,8 @@ namespace CodeScanner.Tests
 
         public StartedApp()
         {
+            // The ERP stand-in shares this process's thread pool with the app's database work.
+            ThreadPool.SetMinThreads(16, 16);
             Server = ErpServer.Erp.Build(0);
             Server.StartAsync().GetAwaiter().GetResult();
             Url = ErpServer.Erp.BaseUrl(Server);
@@ -65,6 +69,90 @@ namespace CodeScanner.Tests
         }
 
         protected StartedApp App { get; }
+
+        protected Page Page => App.Phone.TopPage;
+
+        protected string Screen => App.Phone.Screen();
+
+        /// <summary>The text of the message page (MyMessage) on top.</summary>
+        protected string Message => Page.FindByName<Label>("AlertMessage")?.Text;
+
+        protected T View<T>(string name) where T : Element => Page.FindByName<T>(name);
+
+        protected void Run(Action action) => Looper.MainLooper.Run(action);
+
+        // Views are looked up before the main thread runs, so a test's own slip doesn't end the app.
+        protected void Set(string name, string text)
+        {
+            var view = View<InputView>(name) ?? throw new ArgumentException(name);
+            Run(() => view.Text = text);
+        }
+
+        protected void Tap(string name)
+        {
+            var button = View<Button>(name) ?? throw new ArgumentException(name);
+            Run(button.SendClicked);
+        }
+
+        protected void Answer(string title)
+        {
+            Assert.Equal(title, AlertDialog.Open?.Title);
+            Do("answer Ok");
+        }
+
+        protected void Select<T>(Func<T, bool> row, string list = "ItemsCollectionView")
+        {
+            var view = View<SelectableItemsView>(list);
+            var item = view.ItemsSource.Cast<T>().First(row);
+            Run(() => view.SelectedItem = item);
+        }
+
+        /// <summary>The login page, as the app shows it at its start.</summary>
+        protected void ShowLogin() => Run(() => Application.Current.MainPage = new NavigationPage(new LoginPage()));
+
+        protected void LogIn(string user = "marko", string password = "marko123")
+        {
+            ShowLogin();
+            Set("entUserName", user);
+            Set("entPassword", password);
+            Tap("btnLogin");
+        }
+
+        protected void LoggedIn()
+        {
+            LogIn();
+            Assert.IsType<MainPageApp>(Page);
+        }
+
+        /// <summary>Workers, both asset categories and the count places, downloaded as the user does.</summary>
+        protected void Downloaded()
+        {
+            LoggedIn();
+            Do("tap Podesavanja");
+            foreach (var button in new[] { "Preuzmi radnike", "Preuzmi Osnovna sred.", "Preuzmi Sitan inventar", "Preuzmi mesta popisa" })
+            {
+                Do("tap " + button);
+                while (AlertDialog.Open != null)
+                {
+                    Do("answer Ok");
+                }
+            }
+            Do("back");
+        }
+
+        /// <summary>A stored count sheet, opened from Popisne liste on its scan page.</summary>
+        protected int OpenSheet(string opis, int idMesta = 101, int idLokacije = 10)
+        {
+            var header = new TblPopisHeader
+            {
+                BROJ = 1, GODINA = DateTime.Today.Year, DATUM = DateTime.Today, OPIS = opis, kategorijaSS = "O",
+                IdMestaPopisa = idMesta, IdLokacije = idLokacije, MESTOPOPISA = "Kancelarija 1", LOKACIJA = "Uprava Beograd"
+            };
+            Db(s => s.InsertPopisHeader(header));
+            Do("tap Popisne liste");
+            Select<TblPopisHeader>(h => h.ID == header.ID);
+            return header.ID;
+        }
 
         protected string Do(params string[] commands)
         {
