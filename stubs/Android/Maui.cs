@@ -35,13 +35,11 @@ namespace Microsoft.Maui
 
     public class MauiAppCompatActivity : Context
     {
-        public IWindow Window { get; private set; }
-
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
             var mauiApplication = MauiApplication.Current;
             var application = mauiApplication.ResolveApplication();
-            Window = application.CreateWindow(new ActivationState(new MauiContext(mauiApplication.Services)));
+            application.CreateWindow(new ActivationState(new MauiContext(mauiApplication.Services)));
         }
 
         protected virtual void OnResume()

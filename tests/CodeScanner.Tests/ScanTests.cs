@@ -19,14 +19,6 @@ namespace CodeScanner.Tests
             Run(() => view.IsFocused = focused);
         }
 
-        /// <summary>Finds the asset by the typed code and saves it with the proposed quantity.</summary>
-        private void Count(string code)
-        {
-            Set("entBarkod", code);
-            Tap("btnPronadjiBarkod");
-            Tap("btnPronadjiBarkod");
-        }
-
         [Fact]
         public void Job11_ScanFillsTheFormAndSaveStoresTheItem()
         {

@@ -10,16 +10,6 @@ namespace CodeScanner.Tests
         {
         }
 
-        private void Count(params string[] codes)
-        {
-            foreach (var code in codes)
-            {
-                Set("entBarkod", code);
-                Tap("btnPronadjiBarkod");
-                Tap("btnPronadjiBarkod");
-            }
-        }
-
         [Fact]
         public void Job13_SendCreatesTheSheetOnceAndSendsOnlyUnsentItems()
         {

@@ -154,6 +154,17 @@ namespace CodeScanner.Tests
             return header.ID;
         }
 
+        /// <summary>On the scan page: finds each asset by the typed code and saves it with the proposed quantity.</summary>
+        protected void Count(params string[] codes)
+        {
+            foreach (var code in codes)
+            {
+                Set("entBarkod", code);
+                Tap("btnPronadjiBarkod");
+                Tap("btnPronadjiBarkod");
+            }
+        }
+
         protected string Do(params string[] commands)
         {
             string screen = null;
