@@ -6,20 +6,17 @@ using ErpServer;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 
-if (typeof(Program).Assembly == System.Reflection.Assembly.GetEntryAssembly())
+int port = 54000;
+string dataFile = null;
+for (int i = 0; i + 1 < args.Length; i += 2)
 {
-    int port = 54000;
-    string dataFile = Path.Combine(AppContext.BaseDirectory, "erpdata.json");
-    for (int i = 0; i + 1 < args.Length; i += 2)
-    {
-        if (args[i] == "--port") port = int.Parse(args[i + 1]);
-        if (args[i] == "--data") dataFile = args[i + 1];
-    }
-    var app = Erp.Build(port, dataFile);
-    await app.StartAsync();
-    Console.WriteLine("ERP stand-in: " + Erp.BaseUrl(app));
-    await app.WaitForShutdownAsync();
+    if (args[i] == "--port") port = int.Parse(args[i + 1]);
+    if (args[i] == "--data") dataFile = args[i + 1];
 }
+var app = Erp.Build(port, dataFile);
+await app.StartAsync();
+Console.WriteLine("ERP stand-in: " + Erp.BaseUrl(app));
+await app.WaitForShutdownAsync();
 
 namespace ErpServer
 {
