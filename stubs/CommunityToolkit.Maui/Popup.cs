@@ -12,13 +12,13 @@ namespace CommunityToolkit.Maui.Views
     {
         internal TaskCompletionSource<object> Closed { get; } = new TaskCompletionSource<object>();
 
-        public void Close(object result = null)
+        public void Close()
         {
             if (Parent is Page host && host.Navigation.ModalStack.LastOrDefault() == host)
             {
                 host.Navigation.PopModalAsync();
             }
-            Closed.TrySetResult(result);
+            Closed.TrySetResult(null);
         }
     }
 

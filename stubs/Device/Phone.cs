@@ -1,7 +1,6 @@
 // Stand-in for the hand-held: starts the app as Android does (MainApplication, then MainActivity),
 // shows the top page as text and plays the user's taps, typing and the scanner's broadcasts.
 // Every step runs on the main thread (Android.OS.Looper) until the app is idle.
-using System.Collections;
 using System.Text;
 using Android.App;
 using Android.Content;
