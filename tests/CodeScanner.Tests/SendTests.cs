@@ -34,6 +34,32 @@ namespace CodeScanner.Tests
         }
 
         [Fact]
+        public void SendFromAFilteredListSendsEveryUnsentItem()
+        {
+            Downloaded();
+            int sheet = OpenSheet("Filtrirano slanje");
+            Count("OS-0001", "OS-0002");
+            Db(s => s.InsertPopisanaArtikli(new PopisaniArtikli { IdPopisa = sheet, Artikal = "Kalkulator", Kod = "X", JedMere = "kom", Kolicina = 1, SifraRadnika = 7 }));
+            Db(s => s.InsertPopisanaArtikli(new PopisaniArtikli { IdPopisa = sheet, Artikal = "Projektor", Kod = "Y", JedMere = "kom", Kolicina = 1, SifraRadnika = 7 }));
+
+            Do("tap Lista");
+            Set("filterListe", "laptop");
+            Do("tap search24.png", "tap Posalji na server");
+            Assert.Equal("Svi podaci su uspesno poslati!!", Message);
+            Do("tap Zatvori", "back");
+            int broj = Db(s => s.GetPopisHeaderById(sheet)).BROJ_LISTE_SERVER;
+            Assert.Equal(2, App.Erp.PopisneListe.Single(l => l.BrojPopisneListe == broj).Stavke.Count);
+
+            Do("tap Novi artikal");
+            int before = App.Erp.NepoznataSredstva.Count;
+            var search = Page.GetVisualTreeDescendants().OfType<Entry>().First();
+            Run(() => search.Text = "kalk");
+            Tap("btnPosaljiPopis");
+            Assert.Equal("Svi podaci su uspesno poslati!!", Message);
+            Assert.Equal(before + 2, App.Erp.NepoznataSredstva.Count);
+        }
+
+        [Fact]
         public void SendOfASheetForAPlaceTheServerDoesNotKnowSendsNothing()
         {
             Downloaded();

@@ -137,10 +137,7 @@ public partial class SlanjeListeNaServer : ContentPage
                     //Procedura za slanje svih stavki popisa
                     if (resultPopisHeaderUpdate == 1)
                     {
-                        // While a filter is applied, ItemsSource holds the Where query rather than
-                        // a List, so this cast yields null and no items are sent. Uploading works
-                        // only on the unfiltered list.
-                        List<TblPopisItem> dbList = ItemsCollectionView.ItemsSource as List<TblPopisItem>;
+                        List<TblPopisItem> dbList = dbPopisItems;
                         if (dbList != null && dbList.Count > 0)
                         {
                             bool allSuccess = true;

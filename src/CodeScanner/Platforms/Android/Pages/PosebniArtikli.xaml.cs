@@ -74,7 +74,7 @@ public partial class ListaPosebnihArtikala : ContentPage
         try
         {
             progressDialog.IsVisible = true;
-            List<PopisaniArtikli> currentPopisItems = ItemsCollectionView.ItemsSource as List<PopisaniArtikli>;
+            List<PopisaniArtikli> currentPopisItems = lstPoistaniArtikli;
 
             if (currentPopisItems != null && currentPopisItems.Count > 0)
             {
