@@ -279,7 +279,7 @@ namespace LocalDBservice
             // or 2 tells which part a row came from.
             string sql = @"SELECT 1 as rb, o.idSredstva, o.inventarskiBroj, o.bar_kod, o.nazivOsnovnogSredstva, o.kolicina, 
                            o.sifraLokacije, o.kategorijaSS, o.nazivLokacije, o.nazivMestaPopisa, 
-                          o.idPopisnoMesto, i.id_sredstva, round(i.kolicina_popis,0), round(i.kolicina,0), i.idlokacije, i.idmestapopisa as idmestapopisa_item, 
+                          o.idPopisnoMesto, i.id_sredstva, round(i.kolicina_popis,0) as kolicina_popis, round(i.kolicina,0), i.idlokacije, i.idmestapopisa as idmestapopisa_item, 
                           h.IdMestaPopisa as idmestapopisa_header
                    FROM OsnovnaSredstva o 
                    LEFT JOIN TblPopisHeader h ON h.id = ? and O.idPopisnoMesto = h.idMestaPopisa
@@ -306,6 +306,7 @@ namespace LocalDBservice
             }
             catch (Exception ex)
             {
+                Console.WriteLine(ex.ToString());
             }
             return noSavedRec;
         }

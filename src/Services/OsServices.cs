@@ -24,8 +24,8 @@ namespace Services
     {
         private readonly INavigation _navigation;
         /// <summary>
-        /// Keeps the last non-null barcode result. It starts as null, so an error before any
-        /// successful lookup returns null instead of an empty list.
+        /// Keeps the last non-null barcode result. A failed lookup returns an empty list, never
+        /// this one.
         /// </summary>
         List<OsModel> osModels;
         public OsModel osArtikal;
@@ -103,8 +103,8 @@ namespace Services
         }
 
         /// <summary>
-        /// Looks up a scanned barcode. On failure or a null body it returns the previously cached
-        /// list, which may belong to an earlier barcode.
+        /// Looks up a scanned barcode. On failure or a null body it returns an empty list, so no
+        /// earlier barcode's assets are shown for this one.
         /// </summary>
         public async Task<List<OsModel>> GetOsModelsFromServerAsync(string barcode)
         {
@@ -119,8 +119,7 @@ namespace Services
             // URL.
             HttpResponseMessage response = await _httpClient.GetAsync(ApiBaseUrl + "/ProveraOS/" + barcode);
              
-            // The second check still matters because a non-success status returns the cached list,
-            // not an empty one.
+            // A non-success status returns an empty list as well.
             if (response == null)
             {
                 return new List<OsModel>();
@@ -141,7 +140,7 @@ namespace Services
                 }
                 else
                 {
-                    return osModels;
+                    return new List<OsModel>();
                 }
 
             }
@@ -149,7 +148,7 @@ namespace Services
             {
                 // If the response is not successful, handle the error
                 Console.WriteLine("Došlo je do greške prilikom preuzimanja barkoda!");
-                return osModels;
+                return new List<OsModel>();
             }
         }
         /// <summary>
@@ -225,7 +224,7 @@ namespace Services
 
             Console.WriteLine("TOKEN2 primljen: " + !string.IsNullOrEmpty(token));
             var requestBody = "{\"godina\":2019,\"datum\":\"10.05.2024\",\"kategorija\":\"0\"}";
-            var request2 = new HttpRequestMessage(HttpMethod.Get, "http://apitest.vendor.example/api/v1/spisak-osnovnih-sredstava");
+            var request2 = new HttpRequestMessage(HttpMethod.Get, "https://apitest.vendor.example/api/v1/spisak-osnovnih-sredstava");
             request2.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
             request2.Content = new StringContent(requestBody, Encoding.UTF8, "application/json");
@@ -318,9 +317,9 @@ namespace Services
                 // OPIS.ToString() throws when OPIS is null, and this happens before the try block,
                 // so the error dialog does not catch it.
                 string opisPopisa = popisHeader.OPIS.ToString()+", Lokacija:"+popisHeader.LOKACIJA+", Mesto pop:"+ popisHeader.MESTOPOPISA;
-                // The JSON is built by hand. A quote or backslash in the description, location or
-                // category produces invalid JSON.
-                var requestBody = @"{""godina"": " + godina + @",""kategorijaSS"": """ + kategorijaSS + @""",""datumPopisneListe"": """ + datumIzrada.ToString("dd.MM.yyyy") + @""",""datumIzradeNalogaPl"": """ + datumIzrada.ToString("dd.MM.yyyy") + @""",""idMestaPopisa"": " + idMestaPopisa + @",""idLokacije"": " + idLokacije + @",""opisPopisneListe"": """ + opisPopisa + @"""}";
+                // The JSON is built by hand; the category and the description (with the location
+                // and place) go in as escaped JSON strings, so a quote or backslash stays text.
+                var requestBody = @"{""godina"": " + godina + @",""kategorijaSS"": " + JsonConvert.ToString(kategorijaSS) + @",""datumPopisneListe"": """ + datumIzrada.ToString("dd.MM.yyyy") + @""",""datumIzradeNalogaPl"": """ + datumIzrada.ToString("dd.MM.yyyy") + @""",""idMestaPopisa"": " + idMestaPopisa + @",""idLokacije"": " + idLokacije + @",""opisPopisneListe"": " + JsonConvert.ToString(opisPopisa) + @"}";
                 try
                 { 
                 var request = new HttpRequestMessage(HttpMethod.Post, ApiBaseUrl + "/v1/os-popisne-liste");

@@ -15,7 +15,8 @@ namespace ServicesLogin
     {
         private SqliteDBService sqliteDBService = new SqliteDBService();
         private string ApiBaseUrl = "";
-        private readonly HttpClient _httpClient = new HttpClient();
+        // One client for every instance, so repeated logins reuse its connections.
+        private static readonly HttpClient _httpClient = new HttpClient();
 
         public LoginService()
         {
@@ -26,13 +27,14 @@ namespace ServicesLogin
         {
 
             TblSettings Settings = await sqliteDBService.GetSettingsAsync();
-            // Settings is null when no settings row exists, and this line then throws before the
-            // try block.
-            if (Settings.URL != null)
+            // Settings is null when no settings row exists; then, as without a URL, nothing is
+            // posted.
+            if (Settings?.URL != null)
                 ApiBaseUrl = Settings.URL;
             else
             {
                 new CodeScanner.Pages.MyMessage("Greska logovanja!", "Podaci konekcije nisu podeseni!!");
+                return null;
             }
             // The body is JSON with the fields username and password.
             var httpContent = JsonContent.Create(new {username = user, password = pass});
@@ -79,8 +81,8 @@ namespace ServicesLogin
                     // builds.
                     string token = lord.FirstOrDefault().Data.Token;
                     LoginModels.Radnik jsonRadnik = lord.FirstOrDefault().Data.Radnik;
-                    var RadnikIme = lord.FirstOrDefault().Data.Radnik.ImePrezime;
-                    var RadnikID = jsonRadnik.Id;
+                    var RadnikIme = lord.FirstOrDefault().Data.Radnik?.ImePrezime;
+                    var RadnikID = jsonRadnik?.Id;
                     // The worker is stored globally only when the server gives a positive id.
                     if ((jsonRadnik != null) && (RadnikID > 0))
                     {

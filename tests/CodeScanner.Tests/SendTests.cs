@@ -1,4 +1,5 @@
 using CodeScanner.Platforms.Android.Pages;
+using System.Globalization;
 using Models;
 using Xunit;
 
@@ -14,7 +15,7 @@ namespace CodeScanner.Tests
         public void Job13_SendCreatesTheSheetOnceAndSendsOnlyUnsentItems()
         {
             Downloaded();
-            int sheet = OpenSheet("Slanje");
+            int sheet = OpenSheet("Slanje \"Sever\"");
             Count("OS-0001", "SI-0001");
             Do("tap Lista", "tap Posalji na server");
             Assert.Equal("Svi podaci su uspesno poslati!!", Message);
@@ -22,6 +23,7 @@ namespace CodeScanner.Tests
             int broj = Db(s => s.GetPopisHeaderById(sheet)).BROJ_LISTE_SERVER;
             var lista = App.Erp.PopisneListe.Single(l => l.BrojPopisneListe == broj);
             Assert.Equal(101, lista.Zaglavlje.GetProperty("idMestaPopisa").GetInt32());
+            Assert.StartsWith("Slanje \"Sever\", Lokacija:", lista.Zaglavlje.GetProperty("opisPopisneListe").GetString());
             Assert.Equal(new[] { 1001, 1005 }, lista.Stavke.Select(s => s.GetProperty("idSredstva").GetInt32()).OrderBy(i => i));
             Assert.All(Db(s => s.GetPopisnaListaById(sheet)), i => Assert.Equal(1, i.POSLATO));
 
@@ -88,6 +90,8 @@ namespace CodeScanner.Tests
             Assert.Equal("NijePopisano", status["OS-0002"]);
             Assert.Equal("NijePopisano", status["SI-0001"]);
             Assert.Equal("NijeNaMestuPopisa", status["OS-0003"]);
+            var kolicine = list.ItemsSource.Cast<mdProveraPopisa>().ToDictionary(r => r.inventarskiBroj, r => r.kolicina_popis);
+            Assert.Equal((1.0, null), (double.Parse(kolicine["OS-0001"], CultureInfo.InvariantCulture), kolicine["OS-0002"]));
             Assert.Contains("row (LightPink)", Screen);
 
             Set("filterListe", "ormar");
