@@ -25,8 +25,8 @@ public partial class LoginPage : ContentPage
         int lSifraRadnika = -1;
         App.GlobUserName = entUserName.Text;
         App.GlobPassword = entPassword.Text;
-        // Negative cnt means the count failed; then lSifraRadnika stays -1 and the search error is
-        // shown twice.
+        // Negative cnt means the count failed; then the search error is shown once and the login
+        // ends.
         if (cnt > 0) 
         {
             // pronadji sifru radnika u lokalnoj bazi na osnovu unetog imena i lozinke
@@ -45,6 +45,7 @@ public partial class LoginPage : ContentPage
         else 
         {
             await DisplayAlert("Greska logovanja!!", "Došlo je do greške prilikom pretrage", "Ok");
+            return;
         }
 
         // Ako je pronađena šifra radnika, pređi na MainPageApp stranicu
@@ -60,8 +61,9 @@ public partial class LoginPage : ContentPage
                 };
             }
 
-            // Assumes settings finished loading; AppSettings is null until SettingsLoaded
-            // completes.
+            // AppSettings is null until SettingsLoaded completes, so a login at the start waits
+            // for it.
+            await App.SettingsLoaded.Task;
             App.AppSettings.Id = lSifraRadnika;
             App.SifraRadnika = lSifraRadnika;
         }

@@ -1,6 +1,10 @@
 // Stand-in for the hand-held: starts the app as Android does (MainApplication, then MainActivity),
 // shows the top page as text and plays the user's taps, typing and the scanner's broadcasts.
 // Every step runs on the main thread (Android.OS.Looper) until the app is idle.
+using System.Collections;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Android.App;
 using Android.Content;
@@ -17,6 +21,7 @@ namespace Device
     public class Phone
     {
         private readonly List<(Element Element, object Row)> handles = new List<(Element, object)>();
+        private readonly ConditionalWeakTable<ItemsView, List<object>> shownRows = new ConditionalWeakTable<ItemsView, List<object>>();
         private MainActivity activity;
 
         /// <summary>The scanner profile: the broadcast's action, category and extra key.</summary>
@@ -181,7 +186,7 @@ namespace Device
             }
             if (element is ItemsView items && items.ItemsSource != null)
             {
-                foreach (var item in items.ItemsSource)
+                foreach (var item in Rows(items))
                 {
                     handles.Add((items, item));
                     var rowView = RowView(items, item);
@@ -200,6 +205,35 @@ namespace Device
             foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
             {
                 Add(text, child, depth + 1, row);
+            }
+        }
+
+        /// <summary>
+        /// The rows a list shows. As MAUI's Android handler does, a source without change
+        /// notification is copied when it is first shown, and read again only once ItemsSource is
+        /// set again.
+        /// </summary>
+        private IEnumerable Rows(ItemsView items)
+        {
+            if (items.ItemsSource is INotifyCollectionChanged)
+            {
+                return items.ItemsSource;
+            }
+            if (!shownRows.TryGetValue(items, out var rows))
+            {
+                rows = items.ItemsSource.Cast<object>().ToList();
+                shownRows.AddOrUpdate(items, rows);
+                items.PropertyChanged -= ItemsSourceSet;
+                items.PropertyChanged += ItemsSourceSet;
+            }
+            return rows;
+        }
+
+        private void ItemsSourceSet(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(ItemsView.ItemsSource))
+            {
+                shownRows.Remove((ItemsView)sender);
             }
         }
 

@@ -74,6 +74,11 @@ namespace CodeScanner.Tests
             Set("LbNapomena", "polomljen");
             Tap("btnPronadjiBarkod");
             Assert.Equal(1, Items(sheet).Single(i => i.INVENTARNI_BROJ == "OS-0002").RASHOD);
+
+            // A counted asset scanned while another awaits saving leaves that one to be saved.
+            Do("scan SI-0001", "scan 860001", "tap Zatvori");
+            Tap("btnPronadjiBarkod");
+            Assert.Equal(new[] { "OS-0001", "OS-0002", "SI-0001" }, Items(sheet).Select(i => i.INVENTARNI_BROJ).OrderBy(b => b));
         }
 
         [Fact]
@@ -107,6 +112,7 @@ namespace CodeScanner.Tests
 
             Do("swipe Inv.br.: OS-0001 Delete");
             Assert.Equal(new[] { "OS-0003" }, Items(sheet).Select(i => i.INVENTARNI_BROJ));
+            Assert.DoesNotContain("OS-0001", Screen);
         }
 
         [Fact]

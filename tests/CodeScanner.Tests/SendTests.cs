@@ -80,9 +80,18 @@ namespace CodeScanner.Tests
         public void Job14_CheckComparesThePlaceWithTheCountedItems()
         {
             Downloaded();
-            OpenSheet("Provera");
+            int sheet = OpenSheet("Provera");
             Count("OS-0001", "OS-0003");
-            Do("tap Lista", "tap Proveri listu");
+            Do("tap Lista");
+            // A filter pressed before the comparison has loaded.
+            Run(() =>
+            {
+                var provera = new ProveraPopisa(sheet, 101, "Provera");
+                Page.Navigation.PushAsync(provera);
+                provera.FindByName<Entry>("filterListe").Text = "ormar";
+                provera.GetVisualTreeDescendants().OfType<Button>().First().SendClicked();
+            });
+            Do("back", "tap Proveri listu");
             Assert.IsType<ProveraPopisa>(Page);
             var list = View<CollectionView>("ItemsCollectionView");
             var status = list.ItemsSource.Cast<mdProveraPopisa>().ToDictionary(r => r.inventarskiBroj, r => r.StatusStavke);

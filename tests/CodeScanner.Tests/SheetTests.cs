@@ -19,6 +19,19 @@ namespace CodeScanner.Tests
             Run(button.SendClicked);
         }
 
+        /// <summary>Picks the row, then another one before the picker has closed.</summary>
+        private void PickTwice<T>(string list, Func<T, bool> row)
+        {
+            var view = View<SelectableItemsView>(list);
+            var rows = view.ItemsSource.Cast<T>().ToList();
+            Run(() =>
+            {
+                view.SelectedItem = rows.First(row);
+                view.SelectedItem = rows.First(r => !row(r));
+            });
+            Assert.IsType<PopisHeader>(Page);
+        }
+
         [Fact]
         public void Job9_SheetsListCountsAndOpensTheScanPage()
         {
@@ -64,13 +77,16 @@ namespace CodeScanner.Tests
             Set("filterLokacije", "upr");
             TapImage("search24.png");
             Assert.Equal(new[] { 10 }, View<CollectionView>("listViewLokacija").ItemsSource.Cast<Lokacije>().Select(l => l.Id));
-            Select<Lokacije>(l => l.Id == 10, "listViewLokacija");
+            Set("filterLokacije", "");
+            TapImage("search24.png");
+            // A second pick while the picker is closing is ignored.
+            PickTwice<Lokacije>("listViewLokacija", l => l.Id == 10);
             Assert.Equal("Lokacija (10)", View<Label>("lbLokacija").Text);
 
             TapImage("search24.png", 1);
             Set("filterMP", "kanc");
             TapImage("search24.png");
-            Select<MestoPopisa>(m => m.Id == 102, "listViewMestaPopisa");
+            PickTwice<MestoPopisa>("listViewMestaPopisa", m => m.Id == 102);
             Assert.Equal("Kancelarija 2", View<Entry>("entMestoPopisa").Text);
 
             Set("entOpis", "Novi popis");

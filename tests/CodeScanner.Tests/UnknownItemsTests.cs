@@ -36,6 +36,7 @@ namespace CodeScanner.Tests
 
             Fill("Stampac", "dva");
             Tap("btnSnimiListu");
+            Answer("Greska!!");
             Assert.Empty(Stored(sheet));
             Fill("Stampac", "2");
             Tap("btnSnimiListu");

@@ -14,6 +14,8 @@ namespace CodeScanner.Android
     {
         private BarcodeReceiver receiver;
         private IntentFilter intentFilter;
+        // Registered once: OnCreate registers when settings load late, else OnResume does.
+        private bool registrovan;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -31,9 +33,10 @@ namespace CodeScanner.Android
                 intentFilter.AddCategory(BarcodeCategory);
                 intentFilter.Priority = 1000; // Postavite prioritet
 
-                if (receiver != null && intentFilter != null)
+                if (receiver != null && intentFilter != null && !registrovan)
                 {
                     RegisterReceiver(receiver, intentFilter);
+                    registrovan = true;
                 }
             }
         }
@@ -41,17 +44,19 @@ namespace CodeScanner.Android
         protected override void OnResume()
         {
             base.OnResume();
-            if (receiver != null)
+            if (receiver != null && !registrovan)
             {
                 RegisterReceiver(receiver, intentFilter);
+                registrovan = true;
             }
         }
 
         protected override void OnPause()
         {
-            if (receiver != null)
+            if (receiver != null && registrovan)
             {
                 UnregisterReceiver(receiver);
+                registrovan = false;
             }
 
             base.OnPause();

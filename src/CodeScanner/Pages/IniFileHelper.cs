@@ -35,9 +35,10 @@ namespace CodeScanner.Pages
             }
             else
             {
-                // The search keeps going past the next [header], so a key that only exists in a
-                // later section is overwritten there.
-                int keyIndex = lines.FindIndex(sectionIndex + 1, line => line.StartsWith($"{key}="));
+                // The search stops at the next [header], so a key of a later section is left alone.
+                int sectionEnd = lines.FindIndex(sectionIndex + 1, line => line.Trim().StartsWith("["));
+                int keyIndex = lines.FindIndex(sectionIndex + 1, (sectionEnd == -1 ? lines.Count : sectionEnd) - sectionIndex - 1,
+                                               line => line.StartsWith($"{key}="));
 
                 if (keyIndex == -1)
                 {
@@ -70,9 +71,9 @@ namespace CodeScanner.Pages
                 return null;
             }
 
-            // Reading likewise goes past the section end; the first "key=" line after the header
+            // Reading likewise stops at the section end; the first "key=" line after the header
             // wins.
-            var sectionLines = lines.Skip(sectionIndex + 1);
+            var sectionLines = lines.Skip(sectionIndex + 1).TakeWhile(line => !line.Trim().StartsWith("["));
 
             string? result = sectionLines
                 .FirstOrDefault(line => line.StartsWith($"{key}="));

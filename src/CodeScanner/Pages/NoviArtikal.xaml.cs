@@ -46,14 +46,14 @@ public partial class NoviArtikal : ContentPage
             double kolicina = 0;
 
             // Parsing uses the current culture, so a decimal separator that does not match it
-            // fails and the save stops without a message to the user.
+            // fails and the save stops with a message to the user.
             if (double.TryParse(entKolicina.Text.Trim(), out double result))
             {
                 kolicina = result;
             }
             else
             {
-                Console.WriteLine("Molimo unesite ispravne kolicine.");
+                await DisplayAlert("Greska!!", "Molimo unesite ispravne kolicine.", "Ok");
                 return;
             }
 

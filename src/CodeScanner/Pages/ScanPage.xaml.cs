@@ -78,7 +78,7 @@ public partial class ScanPage: ContentPage
                 // write-off flag, barcode and note are then put into the fields.
                 OnBarcodeScanned(popisItem.INVENTARNI_BROJ);
                 CbRashod.IsChecked= popisItem.RASHOD == 1;
-                entBarkod.Text = popisItem.KOLICINA.ToString();
+                entBarkod.Text = popisItem.KOLICINA_POPIS.ToString();
                 lbNoviBarkod.Text=popisItem.BARKOD;
                 LbNapomena.Text = popisItem.NAPOMENA;
             }
@@ -120,7 +120,8 @@ public partial class ScanPage: ContentPage
             return;
         }
         SqliteDBService sqliteDBService = new SqliteDBService();
-        item = await sqliteDBService.GetOsSredstvaByInvetarniBroj(barcode);
+        // Found into a local first: a refused code must not replace the asset that awaits saving.
+        OsnovnaSredstva item = await sqliteDBService.GetOsSredstvaByInvetarniBroj(barcode);
 
       
         
@@ -138,6 +139,7 @@ public partial class ScanPage: ContentPage
                 // An asset counted once in this inventory cannot be counted again as a new item.
                 if (popisItem==null || (popisItem.ID_SREDSTVA != item.idSredstva))
                 {
+                    this.item = item;
                     IdSredstva = item.idSredstva;
                     lpKategorijaSS = item.kategorijaSS;
                     IdPopisnoMesto = item.idPopisnoMesto;

@@ -22,7 +22,7 @@ namespace CodeScanner.ViewModel
 
         /// <summary>
         /// Replaces the local copy for this asset type with the server list and returns that list,
-        /// or null on any exception.
+        /// or null on any exception, which is shown in an alert.
         /// </summary>
         public async Task<List<OsnovnaSredstva>> FetchListOS(string accessToken, string TipSredstva)
         {
@@ -64,6 +64,7 @@ namespace CodeScanner.ViewModel
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Greska!!", ex.Message, "Ok");
                 return null;
             }
         }

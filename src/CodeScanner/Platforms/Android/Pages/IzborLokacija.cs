@@ -13,8 +13,8 @@ namespace CodeScanner.Platforms.Android.Pages
 
         /// <summary>
         /// The caller awaits this task to get the chosen location's Id and name. It is completed
-        /// only when an item is selected. If the page is closed any other way, the task never
-        /// completes.
+        /// only when an item is selected, by the first pick; a pick while the page is still closing
+        /// is ignored. If the page is closed any other way, the task never completes.
         /// </summary>
         public System.Threading.Tasks.TaskCompletionSource<(int Id, string Naziv)> Tcs { get; } =
             new System.Threading.Tasks.TaskCompletionSource<(int Id, string Naziv)>();
@@ -45,7 +45,7 @@ namespace CodeScanner.Platforms.Android.Pages
         async void OnItemSelected(object sender, SelectionChangedEventArgs e)
         {
             var lokacija = e.CurrentSelection.FirstOrDefault() as Lokacije;
-            if (lokacija != null)
+            if (lokacija != null && !Tcs.Task.IsCompleted)
             {
                 // Vraćanje rezultata bez prikaza poruke
                 Tcs.SetResult((lokacija.Id, lokacija.NazivLokacije));

@@ -6,8 +6,8 @@ namespace CodeScanner.Platforms.Android.Pages;
 public partial class IzborMestaPopisa : ContentPage
 {
     /// <summary>
-    /// Completes once, with the chosen Id and Naziv; a second SetResult throws, so only the first
-    /// pick may reach it. Never completes if the user leaves without choosing.
+    /// Completes once, with the chosen Id and Naziv; a second SetResult throws, so a pick after the
+    /// first is ignored. Never completes if the user leaves without choosing.
     /// </summary>
     public TaskCompletionSource<(int Id, string Naziv)> Tcs { get; } = new TaskCompletionSource<(int Id, string Naziv)>();
     SqliteDBService sqliteDBService;
@@ -42,7 +42,7 @@ public partial class IzborMestaPopisa : ContentPage
     private async void OnItemSelected(object sender, SelectionChangedEventArgs e)
     {
         var selectedItem = e.CurrentSelection.FirstOrDefault() as MestoPopisa;
-        if (selectedItem != null)
+        if (selectedItem != null && !Tcs.Task.IsCompleted)
         {
             Tcs.SetResult((selectedItem.Id, selectedItem.Naziv));
 

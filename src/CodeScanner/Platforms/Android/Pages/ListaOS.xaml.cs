@@ -103,7 +103,7 @@ public partial class ListaOS : ContentPage
 
         // The result is a lazy query, re-evaluated whenever the view enumerates it, using the text
         // at that time.
-        PreuzetaSredstva.ItemsSource = listaOsnovnihSredstava.Where(i => i.inventarskiBroj.ToLower()
+        PreuzetaSredstva.ItemsSource = listaOsnovnihSredstava?.Where(i => i.inventarskiBroj.ToLower()
                                      .Contains(filterListe.Text.ToLower()) ||
                                      i.nazivOsnovnogSredstva.ToLower()
                                      .Contains(filterListe.Text.ToLower()));

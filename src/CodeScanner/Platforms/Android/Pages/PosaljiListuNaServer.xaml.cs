@@ -31,7 +31,7 @@ public partial class SlanjeListeNaServer : ContentPage
             // their own ID.
             if (selectedItem.POSLATO != 1)
             {
-                var additemPage = new ScanPage(selectedItem.IDHEADER, selectedItem.GODINA, lbNaslov.Text, "Lokacija", selectedItem.IDMESTAPOPISA, selectedItem.IDLOKACIJE, App.GlobAccessToken, selectedItem.ID);
+                var additemPage = new ScanPage(selectedItem.IDHEADER, selectedItem.GODINA, lbNaslov.Text, "Lokacija", selectedItem.IDLOKACIJE, selectedItem.IDMESTAPOPISA, App.GlobAccessToken, selectedItem.ID);
                 await Navigation.PushAsync(additemPage);
             }
             else
@@ -214,7 +214,7 @@ public partial class SlanjeListeNaServer : ContentPage
         {
             // This is a case-insensitive substring match on SREDSTVO only. A blank filter restores
             // the full list.
-            ItemsCollectionView.ItemsSource = dbPopisItems.Where(i => i.SREDSTVO.ToLower().Contains(filter.ToLower()));
+            ItemsCollectionView.ItemsSource = dbPopisItems?.Where(i => i.SREDSTVO.ToLower().Contains(filter.ToLower()));
         }
     }
 
@@ -233,9 +233,12 @@ public partial class SlanjeListeNaServer : ContentPage
         SqliteDBService sqliteDBService = new SqliteDBService();
 
         await sqliteDBService.DeletePopisItemById(popisItem.ID);
-        // The item is removed from the cached list as well, so the next filter or reload no longer
-        // shows it.
+        // The item is removed from the cached list as well, and the shown list (filtered or not)
+        // is set again, since a plain List tells the view of no change.
         dbPopisItems.Remove(popisItem);
+        var prikazanaLista = ItemsCollectionView.ItemsSource;
+        ItemsCollectionView.ItemsSource = null;
+        ItemsCollectionView.ItemsSource = prikazanaLista;
     }
 
 }

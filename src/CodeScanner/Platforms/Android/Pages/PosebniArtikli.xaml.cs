@@ -135,7 +135,7 @@ public partial class ListaPosebnihArtikala : ContentPage
         }
         else
         {
-            ItemsCollectionView.ItemsSource = lstPoistaniArtikli.Where(i => i.Artikal.ToLower().Contains(e.NewTextValue.ToLower()) ||
+            ItemsCollectionView.ItemsSource = lstPoistaniArtikli?.Where(i => i.Artikal.ToLower().Contains(e.NewTextValue.ToLower()) ||
                                      (i.Kod ?? "").ToLower().Contains(e.NewTextValue.ToLower()));
         }
     }

@@ -43,8 +43,9 @@ public partial class ProveraPopisa : ContentPage
         else
         {
             // Both sides are lowercased, so matching ignores case; an item is kept when either its
-            // name or its inventory number contains the text.
-            this.ItemsCollectionView.ItemsSource = tblProveraPopisa
+            // name or its inventory number contains the text. Before the comparison has loaded
+            // there is nothing to filter.
+            this.ItemsCollectionView.ItemsSource = tblProveraPopisa?
                 .Where(i => i.nazivOsnovnogSredstva.ToLower().Contains(filterListe.Text.ToLower()) || i.inventarskiBroj.ToLower().Contains(filterListe.Text.ToLower()));
         }
     }

@@ -91,9 +91,10 @@ public partial class Settings : ContentPage
                 await os.UpisiRadnikeUBazuAsync(AccessToken);
             }
         }
-        catch
+        catch (Exception ex)
         {
             progressDialog.IsVisible = false;
+            await DisplayAlert("Greska!!", ex.Message, "Ok");
         }
         finally
         {
@@ -117,9 +118,10 @@ public partial class Settings : ContentPage
                 await os.UpisiMestaPopisaUBazuAsync(AccessToken);
             }
         }
-        catch
+        catch (Exception ex)
         {
             progressDialog.IsVisible = false;
+            await DisplayAlert("Greska!!", ex.Message, "Ok");
         }
         finally
         {
