@@ -204,9 +204,9 @@ namespace Services
             //Authorisation
             var request = new HttpRequestMessage(HttpMethod.Post, ApiBaseUrl + "/auth/radnik/login");
 
-            var requestBodyy = "{\"korisnickoIme\": \"api\", \"lozinka\":\"<API_PASSWORD>\"}";
+            var loginRequestBody = "{\"korisnickoIme\": \"api\", \"lozinka\":\"<API_PASSWORD>\"}";
 
-            request.Content = new StringContent(requestBodyy, Encoding.UTF8, "application/json");
+            request.Content = new StringContent(loginRequestBody, Encoding.UTF8, "application/json");
 
 
             var response = await _httpClient.SendAsync(request);

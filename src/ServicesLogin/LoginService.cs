@@ -74,14 +74,14 @@ namespace ServicesLogin
             {
                 // A new instance is used, so it opens its own database connection and HttpClient.
                 LoginService login = new LoginService();
-                var lord = await login.GetUserInfo(aUserName, aPassword);
-                if (lord != null)
+                var userInfo = await login.GetUserInfo(aUserName, aPassword);
+                if (userInfo != null)
                 {
                     // Token and worker are read from the first and only entry that GetUserInfo
                     // builds.
-                    string token = lord.FirstOrDefault().Data.Token;
-                    LoginModels.Radnik jsonRadnik = lord.FirstOrDefault().Data.Radnik;
-                    var RadnikIme = lord.FirstOrDefault().Data.Radnik?.ImePrezime;
+                    string token = userInfo.FirstOrDefault().Data.Token;
+                    LoginModels.Radnik jsonRadnik = userInfo.FirstOrDefault().Data.Radnik;
+                    var RadnikIme = userInfo.FirstOrDefault().Data.Radnik?.ImePrezime;
                     var RadnikID = jsonRadnik?.Id;
                     // The worker is stored globally only when the server gives a positive id.
                     if ((jsonRadnik != null) && (RadnikID > 0))

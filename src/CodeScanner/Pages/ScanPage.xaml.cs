@@ -198,12 +198,12 @@ public partial class ScanPage: ContentPage
         {
              try
              {
-                int RDD = ((CbRashod.IsChecked)== true)? 1 : 0;
+                int rashod = CbRashod.IsChecked ? 1 : 0;
                 // An item marked for write-off must have a non-blank note before it can be saved.
-                if(RDD==1 && (LbNapomena.Text == null || LbNapomena.Text.Trim() == ""))
+                if(rashod==1 && (LbNapomena.Text == null || LbNapomena.Text.Trim() == ""))
                 {
-                    MyMessage y = new MyMessage("Obavestenje", "Morate uneti NAPOMENU kada oznacite da je sredstvo za RASHOD!!");
-                    await Navigation.PushModalAsync(y);
+                    MyMessage myMessage = new MyMessage("Obavestenje", "Morate uneti NAPOMENU kada oznacite da je sredstvo za RASHOD!!");
+                    await Navigation.PushModalAsync(myMessage);
                     return;
                 }
                 await UpisiPopisItem(item, sqliteDBService);
@@ -271,10 +271,10 @@ public partial class ScanPage: ContentPage
 
             }else if(IdPopisaneStavke>0)
                     {
-                    int ramerica=await sqliteDBService.UpdateItemBarcode(IdPopisaneStavke,lbNoviBarkod.Text,LbNapomena.Text);
+                    int brojAzuriranih=await sqliteDBService.UpdateItemBarcode(IdPopisaneStavke,lbNoviBarkod.Text,LbNapomena.Text);
                     // The returned value is the number of rows changed. The confirmation appears
                     // only when at least one row was updated.
-                    if(ramerica>0)
+                    if(brojAzuriranih>0)
                     {
                         MyMessage myMessage = new MyMessage("Upis barkoda", "Sredstvo je azurirano");
                         await Navigation.PushModalAsync(myMessage);
@@ -299,8 +299,8 @@ public partial class ScanPage: ContentPage
         {
             if (CbRashod.IsChecked && LbNapomena.Text.Trim() == "")
             {
-                MyMessage y = new MyMessage("Obavestenje", "Morate uneti NAPOMENU kada oznacite da je sredstvo za RASHOD!!");
-                await Navigation.PushModalAsync(y);
+                MyMessage myMessage = new MyMessage("Obavestenje", "Morate uneti NAPOMENU kada oznacite da je sredstvo za RASHOD!!");
+                await Navigation.PushModalAsync(myMessage);
                 return;
             }
             UpisiPopisItem(item, sqliteDBService);

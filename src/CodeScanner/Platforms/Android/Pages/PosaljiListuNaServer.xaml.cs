@@ -183,8 +183,8 @@ public partial class SlanjeListeNaServer : ContentPage
                 }
                 else
                 {
-                    MyMessage message3 = new MyMessage("Greska", "Desila se greska prilikom provere popisne liste!! Proverite Lokaciju i Mesto popisa");
-                    await Navigation.PushModalAsync(message3);
+                    MyMessage message = new MyMessage("Greska", "Desila se greska prilikom provere popisne liste!! Proverite Lokaciju i Mesto popisa");
+                    await Navigation.PushModalAsync(message);
                 }
 
                 progressDialog.IsVisible = false;
