@@ -227,10 +227,9 @@ namespace LocalDBservice
         {
             return await _connection.Table<TblPopisItem>().ToListAsync();
         }
-        public async Task<List<TblPopisItem>> GetPoslednjihPetArtikalaAsync(int IdPopisa)
+        public async Task<List<TblPopisItem>> GetPoslednjaTriArtiklaAsync(int IdPopisa)
         {
-            // This returns the three most recently timed items of the list, in spite of the method
-            // name.
+            // This returns the three most recently timed items of the list.
             var popisniArtikli = await _connection.Table<TblPopisItem>().Where(item => item.IDHEADER == IdPopisa).
                                     OrderByDescending(a => a.VREME).Take(3).ToListAsync();
             return popisniArtikli;

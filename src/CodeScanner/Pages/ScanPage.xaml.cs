@@ -323,7 +323,7 @@ public partial class ScanPage: ContentPage
     /// </summary>
     private async void PoslednjeSkeniranaSredstva(int IdPopisa)
     {
-        var list = await sqliteDBService.GetPoslednjihPetArtikalaAsync(IdPopisa); 
+        var list = await sqliteDBService.GetPoslednjaTriArtiklaAsync(IdPopisa); 
         if (list != null) { LastFewItemsCollectionView.ItemsSource = list; }
     }
 

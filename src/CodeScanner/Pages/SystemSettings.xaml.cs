@@ -147,7 +147,7 @@ public partial class SystemSettings : ContentPage
         }
     }
 
-    private void BtnLista_Clicked(object sender, EventArgs e)
+    private void BtnDefault_Clicked(object sender, EventArgs e)
     {
         // Values come from the settings file first; any field that is null or whitespace
         // afterwards falls back to a fixed default, and the year falls back to the current year,

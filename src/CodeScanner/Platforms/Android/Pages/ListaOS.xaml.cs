@@ -59,12 +59,12 @@ public partial class ListaOS : ContentPage
     private async Task<List<OsnovnaSredstva>> DohvatiPreuzetaSredstva()
     {
 
-        var backendOS = await sqliteDBService.GetOsnovnaSredstva();
-        if (backendOS != null)
+        var preuzetaSredstva = await sqliteDBService.GetOsnovnaSredstva();
+        if (preuzetaSredstva != null)
         {
-            System.Console.WriteLine("BROJ: " + backendOS.Count);
+            System.Console.WriteLine("BROJ: " + preuzetaSredstva.Count);
         }
-        return backendOS;
+        return preuzetaSredstva;
     }
     public ListaOS(ListaOS_VM listaOSVM, string AccessToken)
     {

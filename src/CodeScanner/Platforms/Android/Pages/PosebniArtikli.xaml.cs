@@ -140,7 +140,7 @@ public partial class ListaPosebnihArtikala : ContentPage
         }
     }
 
-    private async void BtnNoviPopis_Clicked(object sender, EventArgs e)
+    private async void BtnNoviArtikal_Clicked(object sender, EventArgs e)
     {
         await Navigation.PushAsync(new NoviArtikal(IdPopisa));
     }

@@ -40,8 +40,8 @@ public partial class Settings : ContentPage
     {
         // Each download signs in again first so it runs with a fresh token instead of the one
         // passed to the constructor.
-        LoginService log = new LoginService();
-        var LoginData = await log.PronadjiRadnikaSaServera(App.GlobUserName, App.GlobPassword);
+        LoginService login = new LoginService();
+        var LoginData = await login.PronadjiRadnikaSaServera(App.GlobUserName, App.GlobPassword);
         AccessToken = LoginData.Item3;
 
         // Only a positive result counts as a successful sign-in; otherwise nothing is downloaded
@@ -75,8 +75,8 @@ public partial class Settings : ContentPage
     }
     private async void BtPreuzmiRadnike_Clicked(object sender, EventArgs e)
     {
-        LoginService log = new LoginService();
-        var LoginData = await log.PronadjiRadnikaSaServera(App.GlobUserName, App.GlobPassword);
+        LoginService login = new LoginService();
+        var LoginData = await login.PronadjiRadnikaSaServera(App.GlobUserName, App.GlobPassword);
         AccessToken = LoginData.Item3;
         int odg = LoginData.Item1;
         try
@@ -103,8 +103,8 @@ public partial class Settings : ContentPage
     }
     private async void BtPreuzmiMestaPopisa_Clicked(object sender, EventArgs e)
     {
-        LoginService log = new LoginService();
-        var LoginData = await log.PronadjiRadnikaSaServera(App.GlobUserName, App.GlobPassword);
+        LoginService login = new LoginService();
+        var LoginData = await login.PronadjiRadnikaSaServera(App.GlobUserName, App.GlobPassword);
         AccessToken = LoginData.Item3;
         int odg = LoginData.Item1;
         try
