@@ -2,7 +2,6 @@ using SQLite;
 using Models;
 using System.Collections.ObjectModel;
 using System;
-using static LocalDBservice.SqliteDBService;
 
 namespace LocalDBservice
 {

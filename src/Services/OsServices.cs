@@ -267,7 +267,7 @@ namespace Services
                     {
                         if (responseObj.Data.Token != null)
                         {
-                            if (responseObj.Data.Token.ToString().Trim() != "")
+                            if (responseObj.Data.Token.Trim() != "")
                             {
                                 return responseObj.Data.Token;
                             }
@@ -338,8 +338,7 @@ namespace Services
                     // The caller stores this number and sends it with each item so the items
                     // attach to this sheet.
                     int broj = root.GetProperty("brojPopisneListe").GetInt32();
-                    string myBrojPopisa = $"{broj}";
-                    Console.WriteLine("BROJ POPISA: " + myBrojPopisa);
+                    Console.WriteLine("BROJ POPISA: " + broj);
 
                     return broj;
                 }

@@ -47,7 +47,7 @@ namespace ServicesLogin
                     var result = await response.Content.ReadFromJsonAsync<TokenResponse>();
                     // A token counts only when it is non-null and not blank. Any other success
                     // response is returned as null, the same as a failed login.
-                    if (result != null && result.Data != null && result.Data.Token != null && result.Data.Token.ToString().Trim() != "")
+                    if (result != null && result.Data != null && result.Data.Token != null && result.Data.Token.Trim() != "")
                     {
                         return new List<TokenResponse>() { result };
                     }

@@ -154,7 +154,7 @@ public partial class ScanPage: ContentPage
                     if(IdPopisaneStavke==-1)
                     {
                        entBarkod.Text = item.kolicina.ToString();
-                       lbNoviBarkod.Text = (item.bar_kod != null) ? item.bar_kod.ToString() : null;
+                       lbNoviBarkod.Text = item.bar_kod;
                     }
                     
                     btnPronadjiBarkod.ImageSource = "save24.png";

@@ -45,7 +45,6 @@ namespace CodeScanner.ViewModel
                         // If clearing fails, nothing is saved and the alert reports 0.
                         if (uspesno)
                         {
-                            var count = dataOS.Count;
                             // Preuzeti podaci se sada čuvaju u lokalnoj bazi
                             foreach (var os in dataOS)
                             {

@@ -50,8 +50,7 @@ public partial class ListaOS : ContentPage
 
         IsBusy = true;
 
-        var PreuzetaSredstva = await DohvatiPreuzetaSredstva();
-        this.PreuzetaSredstva.ItemsSource = PreuzetaSredstva;
+        PreuzetaSredstva.ItemsSource = await DohvatiPreuzetaSredstva();
 
         IsBusy = false;
 

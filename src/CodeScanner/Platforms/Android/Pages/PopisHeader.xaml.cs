@@ -49,14 +49,13 @@ namespace CodeScanner.Platforms.Android.Pages;
     protected async override void OnAppearing()
     {
         base.OnAppearing();
-        SqliteDBService sqliteDBService1 = new SqliteDBService();
         // Formatted with the current culture's short date. The DateTime.TryParse call when saving
         // reads it back with the same culture.
         entDatum.Text = DateTime.Today.ToString("d");
         entGodinaPopisa.Text = App.AppSettings.Godina.ToString();
         // The next count number is read from the stored headers each time the page appears, so
         // returning to the page proposes a fresh number.
-        newBrojPopisa = await sqliteDBService1.GetNewBrojPopisaFromHeadersAsync();
+        newBrojPopisa = await sqliteDBService.GetNewBrojPopisaFromHeadersAsync();
         entBroj.Text = newBrojPopisa.ToString();
     }
 
