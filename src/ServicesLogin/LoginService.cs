@@ -72,7 +72,7 @@ namespace ServicesLogin
         {
             try
             {
-                // A new instance is used, so it opens its own database connection and HttpClient.
+                // A new instance is used, so it opens its own database connection.
                 LoginService login = new LoginService();
                 var userInfo = await login.GetUserInfo(aUserName, aPassword);
                 if (userInfo != null)
